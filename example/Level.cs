@@ -99,7 +99,7 @@ public static class Level
         controller.idleXIntensity = controller.idleYIntensity = 0.02f;
         controller.walkXIntensity = controller.walkYIntensity = 0.1f;
         controller.runXIntensity = controller.runYIntensity = 0.2f;
-        controller.idleLerpSpeed = controller.walkLerpSpeed = controller.runLerpSpeed = 10;
+        controller.idleLerpSpeed = controller.walkLerpSpeed = controller.runLerpSpeed = 25;
         controller.walkBobSpeed = 10;
         controller.runBobSpeed = 15;
         player.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
