@@ -104,11 +104,10 @@ public class Grenade : MonoBehaviour
 
         foreach (GameObject item in pullableItems)
         {
-            // Clone is destroyed inside the loop, so with no items pulled the particle object
-            // remains.
-            Destroy(Clone);
             Destroy(item);
         }
+
+        Destroy(Clone);
 
         pullableItems.RemoveRange(0, pullableItems.Count);
 

@@ -169,14 +169,15 @@ public class PlayerController : MonoBehaviour
     }
 
     /// <summary>
-    /// The parameter hides the isSprinting field, so the field stays false and the camera never
-    /// uses run bob.
+    /// Sets the isSprinting field, which the camera bob and crouch read.
     /// </summary>
     void Sprinting(bool isSprinting)
     {
-        // Sprint speed is applied only while timer is at most sprintDuration; beyond that timer is
-        // capped but speed is left as it was.
-        if (isSprinting && timer <= sprintDuration)
+        this.isSprinting = isSprinting;
+
+        // Sprint speed is applied only while timer is below sprintDuration; once it has run out,
+        // timer is capped and the player walks until the key is released.
+        if (isSprinting && timer < sprintDuration)
         {
             timer += Time.deltaTime;
 
@@ -185,9 +186,11 @@ public class PlayerController : MonoBehaviour
             anim.SetBool("isRunning", true);
         }
 
-        else if (timer > sprintDuration)
+        else if (timer >= sprintDuration)
         {
             timer = sprintDuration;
+            speed = walkSpeed;
+            anim.SetBool("isRunning", false);
         }
 
         if (!isSprinting)

@@ -285,4 +285,39 @@ public class LevelTests
         pool.shouldExpand = false;
         Assert.Null(pool.GetPooledObject());
     }
+
+    [Fact]
+    public void HeadBob_FollowsTheRunBobSprinting()
+    {
+        Level.Start(false);
+        Assert.InRange(SidewaysBob("1 W LeftShift"), Controller.walkXIntensity * 1.2f, Controller.runXIntensity);
+    }
+
+    [Fact]
+    public void Sprint_RunsOutAfterSprintDurationWhileHeld()
+    {
+        Level.Start(false);
+        Level.Play("150 W LeftShift");
+        var start = Player.position;
+        Level.Play("10 W LeftShift");
+        Assert.Equal(Controller.walkSpeed, Controller.speed);
+        Assert.Equal(start + new Vector3(0, 0, 1), Player.position);
+        Level.Play("1 W");
+        Level.Play("50 W");
+        Assert.Equal(Controller.sprintDuration - 51 * 0.02f / Controller.sprintDuration, Controller.timer, 3);
+        Level.Play("1 W LeftShift");
+        Assert.Equal(Controller.sprintSpeed, Controller.speed);
+    }
+
+    [Fact]
+    public void VacuumGrenade_LeavesNoParticlesWhenNothingWasPulled()
+    {
+        Level.Start(false);
+        foreach (var item in Pullables)
+            item.transform.position = new Vector3(0, 0.25f, 30);
+        Level.Play("1 G");
+        Level.Play("250");
+        Assert.Empty(Untagged<Grenade>());
+        Assert.Empty(GameObject.FindGameObjectsWithTag("Particles"));
+    }
 }
