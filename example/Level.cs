@@ -146,8 +146,9 @@ public static class Level
         health.player = player;
         var spawner = new GameObject("BotSpawner") { tag = "BotSpawner" };
         spawner.transform.position = new Vector3(0, 1, 8);
-        spawner.AddComponent<Bot_Spawner>().bot = bot;
-        spawner.GetComponent<Bot_Spawner>().SpawnBot();
+        var botSpawner = spawner.AddComponent<Bot_Spawner>();
+        botSpawner.bot = bot;
+        botSpawner.SpawnBot();
 
         foreach (float x in new[] { -1.5f, 0, 1.5f })
         {

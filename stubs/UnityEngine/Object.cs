@@ -14,7 +14,7 @@ namespace UnityEngine
         /// <summary>Copies the object with its children and components; references inside the copy point at the copies.</summary>
         public static T Instantiate<T>(T original) where T : Object
         {
-            var root = original as GameObject ?? ((Component)(Object)original).gameObject;
+            var root = Owner(original);
             var map = new Dictionary<object, object>(ReferenceEqualityComparer.Instance);
             Copy(root, map);
             foreach (var copy in map.Values)
@@ -30,9 +30,8 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
             var copy = Instantiate(original);
-            var transform = (copy as GameObject ?? ((Component)(Object)copy).gameObject).transform;
-            transform.position = position;
-            transform.rotation = rotation;
+            Owner(copy).transform.position = position;
+            Owner(copy).transform.rotation = rotation;
             return copy;
         }
 
@@ -42,6 +41,8 @@ namespace UnityEngine
             if (obj is GameObject gameObject)
                 Engine.doomed.Add(gameObject);
         }
+
+        static GameObject Owner(Object obj) => obj as GameObject ?? ((Component)obj).gameObject;
 
         static void Copy(GameObject original, Dictionary<object, object> map)
         {
@@ -176,15 +177,15 @@ namespace UnityEngine
         public static void Frame()
         {
             Time.time += Time.deltaTime;
-            foreach (var behaviour in Behaviours().Where(b => !b.started))
+            foreach (var behaviour in Active<MonoBehaviour>().Where(b => !b.started))
             {
                 behaviour.started = true;
                 Send(behaviour, "Start");
             }
-            foreach (var behaviour in Behaviours())
+            foreach (var behaviour in Active<MonoBehaviour>())
                 Send(behaviour, "FixedUpdate");
             Physics.Step();
-            foreach (var behaviour in Behaviours())
+            foreach (var behaviour in Active<MonoBehaviour>())
                 Send(behaviour, "Update");
             foreach (var routine in routines.ToList())
                 if (!routine.owner.gameObject.activeInHierarchy || Time.time >= routine.resumeAt && !Resume(routine))
@@ -201,8 +202,9 @@ namespace UnityEngine
             Input.previous = Input.held;
         }
 
-        static List<MonoBehaviour> Behaviours() =>
-            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList();
+        /// <summary>The components of type T on active objects.</summary>
+        internal static List<T> Active<T>() =>
+            objects.Where(o => o.activeInHierarchy).SelectMany(o => o.components.OfType<T>()).ToList();
 
         internal static void Send(MonoBehaviour behaviour, string message, params object[] args)
         {

@@ -54,18 +54,18 @@ namespace UnityEngine
         }
 
         public static Collider[] OverlapSphere(Vector3 position, float radius) =>
-            Colliders().Where(c => (Closest(c.bounds, position) - position).magnitude <= radius).ToArray();
+            Engine.Active<Collider>().Where(c => (Closest(c.bounds, position) - position).magnitude <= radius).ToArray();
 
         /// <summary>The box is taken as axis-aligned; the rotation is not applied.</summary>
         public static Collider[] OverlapBox(Vector3 center, Vector3 halfExtents, Quaternion orientation, int layerMask, QueryTriggerInteraction queryTriggerInteraction) =>
-            Colliders().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && !(c.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
+            Engine.Active<Collider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0 && !(c.isTrigger && queryTriggerInteraction == QueryTriggerInteraction.Ignore)
                 && Overlap(c.bounds, new Bounds { center = center, size = halfExtents * 2 })).ToArray();
 
         /// <summary>Gravity and velocity move the bodies, a body coming down onto a static collider stops on top of it, then trigger enters are sent.</summary>
         internal static void Step()
         {
-            var colliders = Colliders();
-            foreach (var body in Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Rigidbody>()).Where(r => r != null).ToList())
+            var colliders = Engine.Active<Collider>();
+            foreach (var body in Engine.Active<Rigidbody>())
             {
                 if (body.useGravity)
                     body.velocity += Vector3.down * (9.81f * Time.deltaTime);
@@ -93,9 +93,6 @@ namespace UnityEngine
                             Engine.Send(behaviour, "OnTriggerEnter", b);
             touching = now;
         }
-
-        static List<Collider> Colliders() =>
-            Engine.objects.Where(o => o.activeInHierarchy).Select(o => o.GetComponent<Collider>()).Where(c => c != null).ToList();
 
         static bool Ignored(Collider a, Collider b) =>
             ignoredLayers.Contains((Math.Min(a.gameObject.layer, b.gameObject.layer), Math.Max(a.gameObject.layer, b.gameObject.layer)));
