@@ -45,8 +45,12 @@ public class Hoover : MonoBehaviour
 
         if(!isFiring)
         {
-            // Releasing the button drops the queue, but items keep gravity off until processed
-            // again.
+            // Releasing the button gives the queued items their gravity back and drops the queue.
+            foreach (GameObject item in pullableItems)
+            {
+                item.GetComponent<Rigidbody>().useGravity = true;
+            }
+
             pullableItems.Clear();
         }
 
