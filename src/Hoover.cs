@@ -68,13 +68,11 @@ public class Hoover : MonoBehaviour
 
             direction.y = 0;
 
-            // Despite the name, this is the plain horizontal distance, compared directly with
-            // hooverSuckDistance.
-            float sqrMag = direction.magnitude;
+            float distance = direction.magnitude;
 
             // An item beyond hooverSuckDistance gets gravity back and leaves the queue; the next
             // one is handled this frame.
-            if (sqrMag >= hooverSuckDistance)
+            if (distance >= hooverSuckDistance)
             {
                 pullableItems[0].GetComponent<Rigidbody>().useGravity = true;
                 pullableItems.RemoveAt(0);
