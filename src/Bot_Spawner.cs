@@ -9,6 +9,6 @@ public class Bot_Spawner : MonoBehaviour
     /// </summary>
     public void SpawnBot()
     {
-        GameObject Bot =  Instantiate(bot, transform.position , transform.rotation);   
+        Instantiate(bot, transform.position , transform.rotation);   
     }
 }

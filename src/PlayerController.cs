@@ -202,8 +202,6 @@ public class PlayerController : MonoBehaviour
 
     void Movement()
     {
-        Vector3 movement = new Vector3(horInput,0, verInput);
-
         // Inputs are projected on the camera's axes, so forward follows the view; a pitched camera
         // also tilts forward motion off level.
         Vector3 rbVec = (horInput * speed * cameraForward.transform.right.normalized + verInput * speed * cameraForward.transform.forward.normalized);
