@@ -29,7 +29,7 @@ public class ObjectPooler : MonoBehaviour
         pooledObjects = new List<GameObject>();
         for(int i = 0; i < amountToPool; i++)
         {
-            GameObject obj = (GameObject)Instantiate(objectToPool);
+            GameObject obj = Instantiate(objectToPool);
             obj.SetActive(false);
             pooledObjects.Add(obj);
         }
@@ -51,7 +51,7 @@ public class ObjectPooler : MonoBehaviour
 
         if(shouldExpand)
         {
-            GameObject obj = (GameObject)Instantiate(objectToPool);
+            GameObject obj = Instantiate(objectToPool);
             // Returned inactive like the prewarmed objects; the caller activates it.
             obj.SetActive(false);
             pooledObjects.Add(obj);
